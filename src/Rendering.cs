@@ -28,7 +28,7 @@ namespace ExtendPictureBox
     /// </summary>
     private Rectangle[] coords = new Rectangle[300];
     private Pen[] colors = new Pen[300];
-    private Bitmap background = new Bitmap(@"C:\WINDOWS\Caffè.bmp");
+    private Bitmap background = new Bitmap(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Caffè.bmp"));
 
     /// <summary>
     /// The reference can be stored and updated any time you need
