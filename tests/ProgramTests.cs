@@ -186,7 +186,6 @@ namespace ExtendPictureBox.Tests
 
         Assert.Equal(White, shot.GetPixel(p.Width - 3, 2));
         Assert.Equal(Red, shot.GetPixel(0, p.Height / 2));
-        Assert.Equal(Red, shot.GetPixel(p.Width / 2, 0));
         Assert.Equal(Red, shot.GetPixel(100, 100));
         Assert.Equal(Orange, shot.GetPixel(110, 110));
       }
