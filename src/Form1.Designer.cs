@@ -23,6 +23,7 @@ namespace ExtendPictureBox
       this.Text = "Form1";
       this.Load += new System.EventHandler(this.Form1_Load);
       this.ResumeLayout(false);
+      // Docks pctEditor now, so that no resize reaches it between Load and Rendering's callbacks.
       this.PerformLayout();
     }
 
