@@ -69,7 +69,11 @@ namespace ExtendPictureBox
       myContext.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
       // The control must have a window handle and nonzero size before this call, because
       // CreateGraphics and Allocate need them.
-      grafx = myContext.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+      // The screen Graphics is only needed while allocating; OnPaint renders to e.Graphics.
+      using (Graphics screen = CreateGraphics())
+      {
+        grafx = myContext.Allocate(screen, new Rectangle(0, 0, Width, Height));
+      }
 
 
 
@@ -107,8 +111,11 @@ namespace ExtendPictureBox
       }
 
       // Initialize the double buffer 
-      grafx = myContext.Allocate(CreateGraphics(),
-      new Rectangle(0, 0, this.Width, this.Height > 0 ? this.Height : 1));
+      using (Graphics screen = CreateGraphics())
+      {
+        grafx = myContext.Allocate(screen,
+        new Rectangle(0, 0, this.Width, this.Height > 0 ? this.Height : 1));
+      }
 
       // Both callbacks must be set before any resize after initialization, otherwise Invoke throws
       // on null; the renderer gets the new Graphics first, then redraws into it.

@@ -98,7 +98,11 @@ namespace ExtendPictureBox
           coords[i].Y = 0;
         }
 
-        g.FillEllipse(colors[i].Brush, coords[i]);
+        // The pen's Brush getter returns a new brush on each call, so each one is disposed here.
+        using (Brush brush = colors[i].Brush)
+        {
+          g.FillEllipse(brush, coords[i]);
+        }
       }
 
       g.FillRectangle(Brushes.Orange, 110, 110, 1, 1);
