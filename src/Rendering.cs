@@ -23,11 +23,10 @@ namespace ExtendPictureBox
 
     private const int N_PRIMITIVE = 300;
     /// <summary>
-    /// One rectangle and one pen per ellipse, indexed together; loops run over coords.Length, so
-    /// N_PRIMITIVE is never read here.
+    /// One rectangle and one pen per ellipse, indexed together; loops run over coords.Length.
     /// </summary>
-    private Rectangle[] coords = new Rectangle[300];
-    private Pen[] colors = new Pen[300];
+    private Rectangle[] coords = new Rectangle[N_PRIMITIVE];
+    private Pen[] colors = new Pen[N_PRIMITIVE];
     private Bitmap background = new Bitmap(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Caffè.bmp"));
 
     /// <summary>
