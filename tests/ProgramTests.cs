@@ -9,7 +9,7 @@ using Xunit;
 namespace ExtendPictureBox.Tests
 {
   /// <summary>
-  /// The jobs in shared/jobs.md, run through Program, Form1, PictureBoxEx and Rendering.
+  /// What the program does, run through Program, Form1, PictureBoxEx and Rendering.
   /// </summary>
   public class ProgramTests
   {
